@@ -255,9 +255,9 @@ public static class Game
     static void BuildRun()
     {
         var run = Obj("runner", null, typeof(Rigidbody), typeof(AudioSource), typeof(AnimalRun)).GetComponent<AnimalRun>();
+        Model(run.gameObject);
         run.transform.position = new Vector3(0, 3, 0);
         run.rigidbody.useGravity = false;
-        Model(run.gameObject);
         var ui = Obj("mainUI");
         foreach (var button in new[] { "JumpButton", "openMenuButton" }) Obj(button, ui, typeof(UIButton));
         Labels(ui, "scoreObj", "carrotCountLabel");

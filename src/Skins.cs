@@ -246,7 +246,11 @@ public class Skins : MonoBehaviour
     }
     void SetDefaultPig(GameObject go)
     {
-        
+        pig.GetComponentInChildren<SkinnedMeshRenderer>().material.mainTexture = defaultPigTexture;
+        pigTexture = defaultPigTexture;
+
+        changePigSkinWindow.SetActive(false);
+        mainUI.SetActive(true);
     }
 
     void ChooseRiderClicked(GameObject go)
