@@ -22,6 +22,12 @@ public class BuildTrack : MonoBehaviour {
 			refPos=currentPiece.transform.position;
 		}
 	}
+	// Keeps six pieces laid ahead of the runner.
+	void Update () {
+		if (refPos.z-animRun.transform.position.z<6*11.4f){
+			AddPiece();
+		}
+	}
 	/// <summary>
 	/// Under distance 500 only the first five obstacle prefabs are used, so at least five are
 	/// needed. A reset to 4 or 5 is decremented at once, giving 3 or 4 plain pieces between
