@@ -103,6 +103,7 @@ public static class Game
         var text = $"{name}: {(go.activeInHierarchy ? "shown" : "hidden")}, at {go.transform.position}, facing {go.transform.forward}";
         if (go.GetComponent<UILabel>() is UILabel label) text += $", text \"{label.text}\"";
         if (go.GetComponent<UIButton>() is UIButton button) text += button.isEnabled ? ", enabled" : ", disabled";
+        if (go.GetComponent<Animation>() is { isPlaying: true }) text += ", animating";
         if (go.GetComponent<iGUIElement>() is iGUIElement element) text += $", opacity {element.opacity:0.##}";
         if ((go.renderer?.material.mainTexture ?? go.GetComponent<iGUIElement>()?.label.image) is Texture texture)
             text += $", texture {texture.name} {texture.width}x{texture.height}";

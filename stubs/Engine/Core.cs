@@ -82,7 +82,6 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public override string name { get => gameObject.name; set => gameObject.name = value; }
         public Transform transform => gameObject.transform;
-        public Renderer renderer => GetComponent<Renderer>();
         public AudioSource audio => GetComponent<AudioSource>();
         public Animation animation => GetComponent<Animation>();
         public Rigidbody rigidbody => GetComponent<Rigidbody>();
@@ -90,7 +89,6 @@ namespace UnityEngine
         public Collider collider => GetComponent<Collider>();
 
         public T GetComponent<T>() where T : class => gameObject.GetComponent<T>();
-        public T GetComponentInChildren<T>() where T : class => gameObject.GetComponentInChildren<T>();
         internal Component Copy() => (Component)MemberwiseClone();
     }
 
