@@ -193,7 +193,7 @@ namespace UnityEngine
         static void Each(string message)
         {
             foreach (var b in Live())
-                if (b.enabled && b.gameObject.activeInHierarchy && objects.Contains(b.gameObject)) Send(b, message);
+                if (b.started && b.enabled && b.gameObject.activeInHierarchy && objects.Contains(b.gameObject)) Send(b, message);
         }
 
         public static void Frame()

@@ -17,7 +17,7 @@ namespace UnityEngine
     public enum ImagePosition { ImageAbove }
 
     [Flags]
-    public enum RigidbodyConstraints { None = 0, FreezePositionY = 4, FreezeRotation = 112 }
+    public enum RigidbodyConstraints { FreezePositionY = 4, FreezeRotation = 112 }
 
     public class Material
     {
