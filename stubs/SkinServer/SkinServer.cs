@@ -1,6 +1,6 @@
 // Stand-in for the skin server that the game's search asks for a player's skin: a small HTTP
-// server on 127.0.0.1 that answers GET /MinecraftSkins/NAME.png with NAME.png from a folder, and
-// 404 for a name it doesn't hold. The game reaches it through http_proxy, so it also takes the
+// server on 127.0.0.1 that answers a GET of a path ending in NAME.png (the path the search builds)
+// with NAME.png from a folder, and 404 for a name it doesn't hold. The game reaches it through http_proxy, so it also takes the
 // absolute URLs that a proxy is sent. Usage: SkinServer FOLDER [PORT]
 using System;
 using System.IO;
@@ -30,7 +30,7 @@ public static class SkinServer
                 var path = new Uri(new Uri("http://localhost/"), reader.ReadLine().Split(' ')[1]).AbsolutePath;
                 while (!string.IsNullOrEmpty(reader.ReadLine())) { }
                 var file = Path.Combine(folder, Path.GetFileName(Uri.UnescapeDataString(path)));
-                bool found = path.StartsWith("/MinecraftSkins/") && file.EndsWith(".png") && File.Exists(file);
+                bool found = file.EndsWith(".png") && File.Exists(file);
                 var body = found ? File.ReadAllBytes(file) : Array.Empty<byte>();
                 var status = found ? "200 OK\r\nContent-Type: image/png" : "404 Not Found";
                 stream.Write(Encoding.ASCII.GetBytes($"HTTP/1.1 {status}\r\nContent-Length: {body.Length}\r\nConnection: close\r\n\r\n"));
