@@ -1,7 +1,7 @@
 // Stand-in for the skin server that the game's search asks for a player's skin: a small HTTP
 // server on 127.0.0.1 that answers a GET of a path ending in NAME.png (the path the search builds)
-// with NAME.png from a folder, and 404 for a name it doesn't hold. The game reaches it through http_proxy, so it also takes the
-// absolute URLs that a proxy is sent. Usage: SkinServer FOLDER [PORT]
+// with NAME.png from a folder, and 404 for a name it doesn't hold. The game reaches it through
+// http_proxy, so it also takes the absolute URLs that a proxy is sent. Usage: SkinServer FOLDER [PORT]
 using System;
 using System.IO;
 using System.Net;
