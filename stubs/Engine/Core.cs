@@ -150,7 +150,7 @@ namespace UnityEngine
     /// <summary>The engine's part that the start drives: scenes, frames, prefabs and messages.</summary>
     public static class Engine
     {
-        public const float FrameSeconds = 0.02f;
+        const float FrameSeconds = 0.02f;
         public static readonly List<GameObject> objects = new();
         internal static readonly List<Routine> routines = new();
         static readonly Dictionary<string, Action> scenes = new();
