@@ -65,7 +65,11 @@ public class Animal : MonoBehaviour {
 	}
 	void Fly(GameObject go){
 		
-		GameObject.Find("SkinManager").GetComponent<SkinManager>().SetSkin(steve.renderer.material.mainTexture);
+		if (GameObject.Find("SkinManager")){
+			GameObject.Find("SkinManager").GetComponent<SkinManager>().SetSkin(steve.renderer.material.mainTexture);
+		}else{
+			GameObject.Find("SkinManager(Clone)").GetComponent<SkinManager>().SetSkin(steve.renderer.material.mainTexture);
+		}
 		StartCoroutine("FlyAway");
 
 	}

@@ -58,8 +58,8 @@ public class AnimalRun : MonoBehaviour {
 		}
 		if (GameObject.Find("SkinManager")){
 			steve.renderer.material.mainTexture=GameObject.Find("SkinManager").GetComponent<SkinManager>().GetSkin();
-		}else if (GameObject.Find("SkinManager(Clone")){
-			steve.renderer.material.mainTexture=GameObject.Find("SkinManagerClone").GetComponent<SkinManager>().GetSkin();
+		}else if (GameObject.Find("SkinManager(Clone)")){
+			steve.renderer.material.mainTexture=GameObject.Find("SkinManager(Clone)").GetComponent<SkinManager>().GetSkin();
 		}
 		pig.GetComponent<Animation>().Stop();
 		if (firstTime){
