@@ -44,6 +44,7 @@ public class Skins : MonoBehaviour
 
     public static Texture riderTexture;
     public static Texture pigTexture;
+    private static Texture2D searchedRiderSkin;
 
     public GameObject riderLock;
     public GameObject pigLock;
@@ -214,13 +215,20 @@ public class Skins : MonoBehaviour
 
             if (chosenSkinType == skinType.pig)
             {
+                if (pigTexture != defaultPigTexture)
+                {
+                    Destroy(pigTexture);
+                }
                 pigTexture = ConvertToPig(tex);
                 pigTexture.filterMode = FilterMode.Point;
+                Destroy(tex);
 
                 pig.GetComponentInChildren<SkinnedMeshRenderer>().material.mainTexture = pigTexture;
             }
             else if (chosenSkinType == skinType.rider)
             {
+                Destroy(searchedRiderSkin);
+                searchedRiderSkin = tex;
                 steve.GetComponentInChildren<SkinnedMeshRenderer>().material.mainTexture = tex;
             }
 
@@ -239,6 +247,7 @@ public class Skins : MonoBehaviour
         {
             usernameNotFound.SetActive(true);
         }
+        www.Dispose();
 
         changePigSkinWindow.SetActive(false);
         changeRiderSkinWindow.SetActive(false);

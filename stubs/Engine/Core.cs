@@ -26,6 +26,7 @@ namespace UnityEngine
 
         public static void Destroy(Object o)
         {
+            if (o is not GameObject) return; // a texture holds no native memory here
             var t = ((GameObject)o).transform;
             Engine.Remove(t);
             t.parent = null;

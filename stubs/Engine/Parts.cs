@@ -205,7 +205,7 @@ namespace UnityEngine
     public class WWW
     {
         public string error;
-        readonly byte[] bytes;
+        byte[] bytes;
 
         public WWW(string url)
         {
@@ -223,6 +223,8 @@ namespace UnityEngine
         }
 
         public void LoadImageIntoTexture(Texture2D texture) => texture.LoadPNG(bytes);
+
+        public void Dispose() => bytes = null;
     }
 
     public class WaitForSeconds
