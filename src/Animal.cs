@@ -65,11 +65,7 @@ public class Animal : MonoBehaviour {
 	}
 	void Fly(GameObject go){
 		
-		if (GameObject.Find("SkinManager")){
-			GameObject.Find("SkinManager").GetComponent<SkinManager>().SetSkin(steve.renderer.material.mainTexture);
-		}else{
-			GameObject.Find("SkinManager(Clone)").GetComponent<SkinManager>().SetSkin(steve.renderer.material.mainTexture);
-		}
+		GameObject.Find("SkinManager").GetComponent<SkinManager>().SetSkin(steve.renderer.material.mainTexture);
 		StartCoroutine("FlyAway");
 
 	}
