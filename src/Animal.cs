@@ -216,7 +216,7 @@ public class Animal : MonoBehaviour {
 		// isFading makes the fade start only once.
 		if (flyAway&&!isFading){
 			isFading=true;
-			Fadeeee();
+			Fade();
 		}
 		// Load level after fade out
 		if (fadeScreen.opacity>=0.95){
@@ -224,7 +224,7 @@ public class Animal : MonoBehaviour {
 		}
 	}
 	// Fade animation method
-	void Fadeeee(){
+	void Fade(){
 		fadeScreen.setEnabled(true);
 		fadeScreen.fadeTo(1f, .75f);
 	}
