@@ -136,7 +136,7 @@ public class Skins : MonoBehaviour
         }
 
         theListBox.removeAll();
-        StartCoroutine("BeginTheiGUIShiznat");
+        StartCoroutine("AddSkinPackButtons");
     }
 
     void OpenStore(GameObject go)
@@ -290,7 +290,7 @@ public class Skins : MonoBehaviour
         listBoxContainer.setEnabled(true);
     }
 
-    IEnumerator BeginTheiGUIShiznat()
+    IEnumerator AddSkinPackButtons()
     {
         listBoxContainer.passive = true;
         int index = 0;
@@ -309,7 +309,7 @@ public class Skins : MonoBehaviour
         
         foreach (Texture2D img in skinList)
         {
-            Texture2D titsMcGee = Resources.Load("SkinPreviews/" + skinList[index].name) as Texture2D;
+            Texture2D preview = Resources.Load("SkinPreviews/" + skinList[index].name) as Texture2D;
 
             if(img.name.Contains("zzz"))
             {
@@ -381,7 +381,7 @@ public class Skins : MonoBehaviour
             btn.refreshRect();
 
             btn.name = btnName;
-            btn.label.image = titsMcGee;
+            btn.label.image = preview;
 
             btn.style.fixedHeight = 0;
 
