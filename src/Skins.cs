@@ -83,54 +83,43 @@ public class Skins : MonoBehaviour
 
         UIEventListener.Get(closeUsernameNotFoundButton).onClick += CloseUsernameNotFound;
 
-        Object[] temp1 = Resources.LoadAll("_Skins/GameCharacters/G1");
-        Object[] temp2 = Resources.LoadAll("_Skins/GameCharacters/G2");
-        Object[] temp3 = Resources.LoadAll("_Skins/GameCharacters/G3");
-        Object[] temp4 = Resources.LoadAll("_Skins/Miscelleneous/_M1");
-        Object[] temp5 = Resources.LoadAll("_Skins/Miscelleneous/_M2");
-        Object[] temp6 = Resources.LoadAll("_Skins/Miscelleneous/_M3");
-        Object[] temp7 = Resources.LoadAll("_Skins/Superheroes");
-        Object[] temp8 = Resources.LoadAll("_Skins/GirlPack");
-        Object[] temp9 = Resources.LoadAll("_Skins/Zombies");
-        Object[] temp10 = Resources.LoadAll("_Skins/Villains");
-
-        foreach (Texture2D img in temp1)
+        foreach (Texture2D img in Resources.LoadAll("_Skins/GameCharacters/G1"))
         {
             allSkins.Add(img.name, img);
         }
-        foreach (Texture2D img in temp2)
+        foreach (Texture2D img in Resources.LoadAll("_Skins/GameCharacters/G2"))
         {
             allSkins.Add(img.name, img);
         }
-        foreach (Texture2D img in temp3)
+        foreach (Texture2D img in Resources.LoadAll("_Skins/GameCharacters/G3"))
         {
             allSkins.Add(img.name, img);
         }
-        foreach (Texture2D img in temp4)
+        foreach (Texture2D img in Resources.LoadAll("_Skins/Miscelleneous/_M1"))
         {
             allSkins.Add(img.name, img);
         }
-        foreach (Texture2D img in temp5)
+        foreach (Texture2D img in Resources.LoadAll("_Skins/Miscelleneous/_M2"))
         {
             allSkins.Add(img.name, img);
         }
-        foreach (Texture2D img in temp6)
+        foreach (Texture2D img in Resources.LoadAll("_Skins/Miscelleneous/_M3"))
         {
             allSkins.Add(img.name, img);
         }
-        foreach (Texture2D img in temp7)
+        foreach (Texture2D img in Resources.LoadAll("_Skins/Superheroes"))
         {
             allSkins.Add(img.name, img);
         }
-        foreach (Texture2D img in temp8)
+        foreach (Texture2D img in Resources.LoadAll("_Skins/GirlPack"))
         {
             allSkins.Add(img.name, img);
         }
-        foreach (Texture2D img in temp9)
+        foreach (Texture2D img in Resources.LoadAll("_Skins/Zombies"))
         {
             allSkins.Add(img.name, img);
         }
-        foreach (Texture2D img in temp10)
+        foreach (Texture2D img in Resources.LoadAll("_Skins/Villains"))
         {
             allSkins.Add(img.name, img);
         }
@@ -297,10 +286,9 @@ public class Skins : MonoBehaviour
         string btnName = string.Empty;
         string btnLabel = string.Empty;
         List<Texture2D> skinList = new List<Texture2D>();
-        Object[] temp = Resources.LoadAll("SkinPreviews");
         Texture2D btnHover = new Texture2D(64, 64);
 
-        foreach (Texture2D img in temp)
+        foreach (Texture2D img in Resources.LoadAll("SkinPreviews"))
         {
             skinList.Add(img);
         }
