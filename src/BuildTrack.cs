@@ -36,20 +36,17 @@ public class BuildTrack : MonoBehaviour {
 	public void AddPiece(){
 		if (animRun.distanceTraveled<500){
 			if (obstacleFrequency==0){
-				int prob = Random.Range(0,5);
-				currentPiece=(GameObject)Instantiate(obstaclePieces[prob],new Vector3(refPos.x,refPos.y,refPos.z+11.4f),Quaternion.identity);
+				currentPiece=(GameObject)Instantiate(obstaclePieces[Random.Range(0,5)],new Vector3(refPos.x,refPos.y,refPos.z+11.4f),Quaternion.identity);
 				obstacleFrequency=Random.Range(4,6);
 			}else{
 				currentPiece=(GameObject)Instantiate(trackPiece,new Vector3(refPos.x,refPos.y,refPos.z+11.4f),Quaternion.identity);
 			}
 		}else{
 			if (obstacleFrequency==0){
-				int prob = Random.Range(0,obstaclePieces.Length);
-				currentPiece=(GameObject)Instantiate(obstaclePieces[prob],new Vector3(refPos.x,refPos.y,refPos.z+11.4f),Quaternion.identity);
+				currentPiece=(GameObject)Instantiate(obstaclePieces[Random.Range(0,obstaclePieces.Length)],new Vector3(refPos.x,refPos.y,refPos.z+11.4f),Quaternion.identity);
 				obstacleFrequency=Random.Range(4,6);
 			}else{
-				int prob = Random.Range(0,trackPiecesHarder.Length);
-				currentPiece=(GameObject)Instantiate(trackPiecesHarder[prob],new Vector3(refPos.x,refPos.y,refPos.z+11.4f),Quaternion.identity);
+				currentPiece=(GameObject)Instantiate(trackPiecesHarder[Random.Range(0,trackPiecesHarder.Length)],new Vector3(refPos.x,refPos.y,refPos.z+11.4f),Quaternion.identity);
 			}
 		}
 		currentPiece.transform.parent=transform;
