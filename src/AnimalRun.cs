@@ -128,7 +128,7 @@ public class AnimalRun : MonoBehaviour {
 			// Forward speed is set only at or above ground height, so a fall keeps its last z
 			// speed.
 			if (transform.position.y>=groundY){
-				animalVelocity.z=20f;
+				animalVelocity.z=speed;
 			}
 			// Tilt beyond 0.1 steers at 30 times the reading. Otherwise sideways speed eases
 			// toward zero at a factor of 5 × fixedDeltaTime per step.
