@@ -100,8 +100,8 @@ public class AnimalRun : MonoBehaviour {
 	/// Jumping only happens while running and not already airborne. jumping clears on landing on
 	/// Floor.
 	/// </summary>
-	void Jump(GameObject go, bool b){
-		if (!b||jumping){
+	void Jump(GameObject go, bool pressed){
+		if (!pressed||jumping){
 			return;
 		}
 		if (running){
